@@ -82,19 +82,22 @@ namespace BelneLia.BatchPlus.Operations.Configuration
 
         public static OleDbDataAdapter CreateDataAdapter(OleDbConnection connection, string commandString)
         {
-            return null;
+            return new OleDbDataAdapter(commandString, connection);
 
         }
 
         public static OleDbDataReader ExecuteReader(OleDbConnection connection, OleDbCommand command)
         {
-            return null;
+            command.Connection = connection;
+            return command.ExecuteReader();
 
         }
 
         public static DataSet ExecuteDataSet(OleDbDataAdapter connection, OleDbDataAdapter adapter)
         {
-            return null;
+            DataSet dataSet = new DataSet();
+            adapter.Fill(dataSet);
+            return dataSet;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Data.OleDb;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Xunit;
@@ -18,6 +19,44 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
         internal static void Initialize()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
+        }
+
+        /// <summary>
+        /// A project in a new folder whose database is made from the schema that ships with the
+        /// library: an empty file, then the schema's statements one by one.
+        /// </summary>
+        internal static ABPDProjectNamesLocations NewProject()
+        {
+            ABPDProjectNamesLocations project = new ABPDProjectNamesLocations(NewFolder() + Path.DirectorySeparatorChar, "Plant.prj");
+            File.WriteAllBytes(project.FullPathProject, new byte[0]);
+            foreach (string sStatement in File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ConfiguratorSchema.sql")).Split(';'))
+            {
+                if (sStatement.Trim().Length > 0)
+                {
+                    SQLCommandAdapter.ExcuteNonQuery(project.FullPathProject, sStatement);
+                }
+            }
+            return project;
+        }
+
+        internal static int Insert(ABPDProjectNamesLocations project, string sTable, params OleDbParameter[] parameters)
+        {
+            return SQLCommandAdapter.ExcuteNonQuery(project.FullPathProject, SQLHelper.CreateInsertSQL(sTable, parameters), parameters);
+        }
+
+        internal static void InsertOption(ABPDProjectNamesLocations project, string sOption, int nValue)
+        {
+            Insert(project, "[TextRecipeOptions]", SQLHelper.CreateParameter("[Options]", OleDbType.VarWChar, sOption), SQLHelper.CreateParameter("[Value]", OleDbType.Integer, nValue));
+        }
+
+        internal static void InsertBand(ABPDProjectNamesLocations project, double dUpperLimit, string sType, int nPrecision)
+        {
+            Insert(project, "[PREFER-ResultRounding]", SQLHelper.CreateParameter("[UpperLimit]", OleDbType.Double, dUpperLimit), SQLHelper.CreateParameter("[Type]", OleDbType.VarWChar, sType), SQLHelper.CreateParameter("[Precision]", OleDbType.Integer, nPrecision));
+        }
+
+        internal static void InsertDefault(ABPDProjectNamesLocations project, string sTable, string sIDField, int nID, bool bDefault)
+        {
+            Insert(project, sTable, SQLHelper.CreateParameter(sIDField, OleDbType.Integer, nID), SQLHelper.CreateParameter("Default", OleDbType.Boolean, bDefault));
         }
 
         internal static string NewFolder()

@@ -16,11 +16,11 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         public ABPDProjectNamesLocations(string sPath, string sProjectName)
         {
             // An empty or null path falls back to the folder of the executing assembly, with a
-            // trailing backslash so the file name can be appended directly.
+            // trailing separator so the file name can be appended directly.
             if (string.IsNullOrEmpty(sPath))
             {
                 // If no path set, then assume the executing assembly's directory
-                sPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\";
+                sPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + System.IO.Path.DirectorySeparatorChar;
             }
             Path = sPath;
             Name = sProjectName;

@@ -152,7 +152,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         /// </summary>
         public void Load()
         {
-            String fileLocation = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\BelneLia\\Aspen Batch Process Developer\\" + ABPDUnmanagedAccessManager.GetVersionNumber() + "\\";
+            String fileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BelneLia", "Aspen Batch Process Developer", ABPDUnmanagedAccessManager.GetVersionNumber()) + Path.DirectorySeparatorChar;
             DirectoryInfo dir = new DirectoryInfo(fileLocation);
             dyCollapsed.Clear();
             dyWidths.Clear();
@@ -259,7 +259,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                                 }
                             }
                         }
-                        else if (xmlnChild.Name == "OperationFormState")
+                    }
+                        if (xmlnChild.Name == "OperationsFormState")
                         {
                             if (xmlnChild.HasChildNodes)
                             {
@@ -271,10 +272,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                                         if (xmlAttr.Name == "ID")
                                         {
                                             sID = xmlAttr.Value;
-                                            dyCollapsed.Add(sID, true);
-                                            // Here the part before the dot is taken directly as
-                                            // the form index into the 0..99 arrays.
-                                            operationFormID = Convert.ToInt32(sID.Substring(0, sID.IndexOf('.')));
+                                            // The ID is the form index into the 0..99 arrays.
+                                            operationFormID = Convert.ToInt32(sID);
                                         }
                                         else if (xmlAttr.Name == "Width")
                                         {
@@ -296,7 +295,6 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                                 }
                             }
                         }
-                    }
                 }
             }
             return;
@@ -306,7 +304,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         /// </summary>
         public void Save()
         {
-            String fileLocation = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\BelneLia\\Aspen Batch Process Developer\\" + ABPDUnmanagedAccessManager.GetVersionNumber() + "\\";
+            String fileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BelneLia", "Aspen Batch Process Developer", ABPDUnmanagedAccessManager.GetVersionNumber()) + Path.DirectorySeparatorChar;
             DirectoryInfo dir = new DirectoryInfo(fileLocation);
             if (dir.Exists == false)
                 dir.Create();

@@ -67,9 +67,9 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             if (abpdpnl != null)
             {
                 // Takes the language name from the file name of the language database, skipping
-                // two characters after the last backslash and dropping the four-character
+                // two characters after the last separator and dropping the four-character
                 // extension.
-                int i = abpdpnl.FullPathLanguageDatabase.LastIndexOf("\\") + 3;
+                int i = abpdpnl.FullPathLanguageDatabase.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 3;
                 string sLanguage = abpdpnl.FullPathLanguageDatabase.Substring(i, abpdpnl.FullPathLanguageDatabase.Length - i - 4);
                 NotifyLanguageUpdate(abpdpnl, sLanguage);
             }

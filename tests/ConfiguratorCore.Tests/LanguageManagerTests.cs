@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Xunit;
 
 namespace BelneLia.BatchPlus.Operations.Configuration.Tests
@@ -39,6 +40,22 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             LanguageManager manager = LanguageManager.GetLanguageManagerSingleton(null);
 
             manager.NotifyLanguageUpdate(null, sLanguage);
+
+            Assert.Equal(sCulture, LanguageManager.CurrentCulture.Name);
+            Assert.Equal(sSeparator, manager.GetWordSeparator());
+            manager.NotifyLanguageUpdate(null, "English");
+        }
+
+        [Theory]
+        [InlineData("LgGerman.mdb", "de-DE", " ")]
+        [InlineData("LgJapanese.mdb", "ja-JP", "")]
+        [InlineData("LgKlingon.mdb", "en-US", " ")]
+        public void AProjectTakesItsCultureFromTheLanguageDatabase(string sFile, string sCulture, string sSeparator)
+        {
+            ABPDProjectNamesLocations project = TestEnvironment.NewProject();
+            project.FullPathLanguageDatabase = Path.Combine(project.Path, sFile);
+
+            LanguageManager manager = LanguageManager.GetLanguageManagerSingleton(project);
 
             Assert.Equal(sCulture, LanguageManager.CurrentCulture.Name);
             Assert.Equal(sSeparator, manager.GetWordSeparator());

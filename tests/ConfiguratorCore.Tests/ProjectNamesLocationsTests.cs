@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Xunit;
 
 namespace BelneLia.BatchPlus.Operations.Configuration.Tests
@@ -20,6 +21,16 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             Assert.Equal("Plant.prj", project.FileNameProject);
             Assert.Equal("Plant.eqm", project.FileNameEquipment);
             Assert.Equal("Plant.mtl", project.FileNameMaterial);
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("")]
+        public void WithoutAPathTheFilesAreInTheAssemblyFolder(string sPath)
+        {
+            string sFolder = Path.GetDirectoryName(typeof(ABPDProjectNamesLocations).Assembly.Location);
+
+            Assert.Equal(Path.Combine(sFolder, "Plant.wc"), new ABPDProjectNamesLocations(sPath, "Plant").FullPathProject);
         }
 
         [Theory]

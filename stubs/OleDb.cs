@@ -116,7 +116,6 @@ namespace System.Data.OleDb
         public OleDbParameter(string name, OleDbType dataType)
         {
             ParameterName = name;
-            OleDbType = dataType;
         }
 
         public OleDbParameter(string name, OleDbType dataType, int size) : this(name, dataType)
@@ -124,7 +123,6 @@ namespace System.Data.OleDb
         }
 
         public string ParameterName { get; set; }
-        public OleDbType OleDbType { get; set; }
         public object Value { get; set; }
     }
 

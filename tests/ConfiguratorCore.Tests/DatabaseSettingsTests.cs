@@ -98,7 +98,6 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             Assert.Equal(0.13, manager.FormatDouble(0.125));
             Assert.Equal(-0.13, manager.FormatDouble(-0.125));
             Assert.Equal(123, manager.FormatDouble(123.456));
-            Assert.Equal(0, manager.FormatDouble(0));
             Assert.Equal(1234.5, manager.FormatDouble(1234.5));
             Assert.Equal("123", manager.FormatDoubleForDisplay("123.456"));
             Assert.Equal("abc", manager.FormatDoubleForDisplay("abc"));

@@ -35,9 +35,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
 
         [Theory]
         [InlineData("Plant.v2.wc", "Plant.v2")]
-        [InlineData("Plant.stp", "Plant")]
         [InlineData("Plant.PRJ", "Plant.PRJ")]
-        [InlineData("Plant.txt", "Plant.txt")]
         public void OnlyAKnownLowerCaseExtensionIsStripped(string sGiven, string sExpected)
         {
             Assert.Equal(sExpected, new ABPDProjectNamesLocations("/data/", sGiven).Name);

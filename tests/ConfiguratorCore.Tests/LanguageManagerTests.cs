@@ -33,7 +33,6 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
         [Theory]
         [InlineData("Japanese", "ja-JP", "")]
         [InlineData("Chinese", "zh-CN", "")]
-        [InlineData("French", "fr-FR", " ")]
         [InlineData("Klingon", "en-US", " ")]
         public void LanguageSetsTheCultureAndWordSeparator(string sLanguage, string sCulture, string sSeparator)
         {

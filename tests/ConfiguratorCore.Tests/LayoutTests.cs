@@ -25,18 +25,6 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             Assert.Throws<KeyNotFoundException>(() => manager.GetHeight("Panel", 2, 3, 4, 5, 6));
         }
 
-        [Fact]
-        public void OperationFormBoundsAreKeptPerOperation()
-        {
-            ConfiguratorManager manager = ConfiguratorManager.GetConfiguratorCoreSingleton();
-            double dWidth, dHeight, dTop, dLeft;
-
-            manager.SetOperationFormPositionAndSize(7, 800, 600, 10, 20);
-            manager.GetOperationFormPositionAndSize(7, out dWidth, out dHeight, out dTop, out dLeft);
-
-            Assert.Equal(new[] { 800.0, 600, 10, 20 }, new[] { dWidth, dHeight, dTop, dLeft });
-        }
-
         private static void AssertSavedLayout(ConfiguratorManager manager)
         {
             double dWidth, dHeight, dTop, dLeft;

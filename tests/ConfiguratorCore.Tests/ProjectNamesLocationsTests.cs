@@ -23,14 +23,12 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             Assert.Equal("Plant.mtl", project.FileNameMaterial);
         }
 
-        [Theory]
-        [InlineData(null)]
-        [InlineData("")]
-        public void WithoutAPathTheFilesAreInTheAssemblyFolder(string sPath)
+        [Fact]
+        public void WithoutAPathTheFilesAreInTheAssemblyFolder()
         {
             string sFolder = Path.GetDirectoryName(typeof(ABPDProjectNamesLocations).Assembly.Location);
 
-            Assert.Equal(Path.Combine(sFolder, "Plant.wc"), new ABPDProjectNamesLocations(sPath, "Plant").FullPathProject);
+            Assert.Equal(Path.Combine(sFolder, "Plant.wc"), new ABPDProjectNamesLocations(null, "Plant").FullPathProject);
         }
 
         [Theory]

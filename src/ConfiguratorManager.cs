@@ -152,7 +152,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         /// </summary>
         public void Load()
         {
-            String fileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BelneLia", "Aspen Batch Process Developer", ABPDUnmanagedAccessManager.GetVersionNumber()) + Path.DirectorySeparatorChar;
+            String fileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "BelneLia", "Aspen Batch Process Developer", ABPDUnmanagedAccessManager.GetVersionNumber()) + Path.DirectorySeparatorChar;
             DirectoryInfo dir = new DirectoryInfo(fileLocation);
             dyCollapsed.Clear();
             dyWidths.Clear();
@@ -260,41 +260,41 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                             }
                         }
                     }
-                        if (xmlnChild.Name == "OperationsFormState")
+                    if (xmlnChild.Name == "OperationsFormState")
+                    {
+                        if (xmlnChild.HasChildNodes)
                         {
-                            if (xmlnChild.HasChildNodes)
+                            String sID = null;
+                            foreach (XmlNode xmlnState in xmlnChild.ChildNodes)
                             {
-                                String sID = null;
-                                foreach (XmlNode xmlnState in xmlnChild.ChildNodes)
+                                foreach (XmlAttribute xmlAttr in xmlnState.Attributes)
                                 {
-                                    foreach (XmlAttribute xmlAttr in xmlnState.Attributes)
+                                    if (xmlAttr.Name == "ID")
                                     {
-                                        if (xmlAttr.Name == "ID")
-                                        {
-                                            sID = xmlAttr.Value;
-                                            // The ID is the form index into the 0..99 arrays.
-                                            operationFormID = Convert.ToInt32(sID);
-                                        }
-                                        else if (xmlAttr.Name == "Width")
-                                        {
-                                            this.adFormWidth[operationFormID] = Convert.ToDouble(xmlAttr.Value);
-                                        }
-                                        else if (xmlAttr.Name == "Height")
-                                        {
-                                            this.adFormHeight[operationFormID] = Convert.ToDouble(xmlAttr.Value);
-                                        }
-                                        else if (xmlAttr.Name == "Top")
-                                        {
-                                            this.adFormTop[operationFormID] = Convert.ToDouble(xmlAttr.Value);
-                                        }
-                                        else if (xmlAttr.Name == "Left")
-                                        {
-                                            this.adFormLeft[operationFormID] = Convert.ToDouble(xmlAttr.Value);
-                                        }
+                                        sID = xmlAttr.Value;
+                                        // The ID is the form index into the 0..99 arrays.
+                                        operationFormID = Convert.ToInt32(sID);
+                                    }
+                                    else if (xmlAttr.Name == "Width")
+                                    {
+                                        this.adFormWidth[operationFormID] = Convert.ToDouble(xmlAttr.Value);
+                                    }
+                                    else if (xmlAttr.Name == "Height")
+                                    {
+                                        this.adFormHeight[operationFormID] = Convert.ToDouble(xmlAttr.Value);
+                                    }
+                                    else if (xmlAttr.Name == "Top")
+                                    {
+                                        this.adFormTop[operationFormID] = Convert.ToDouble(xmlAttr.Value);
+                                    }
+                                    else if (xmlAttr.Name == "Left")
+                                    {
+                                        this.adFormLeft[operationFormID] = Convert.ToDouble(xmlAttr.Value);
                                     }
                                 }
                             }
                         }
+                    }
                 }
             }
             return;
@@ -304,7 +304,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         /// </summary>
         public void Save()
         {
-            String fileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BelneLia", "Aspen Batch Process Developer", ABPDUnmanagedAccessManager.GetVersionNumber()) + Path.DirectorySeparatorChar;
+            String fileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "BelneLia", "Aspen Batch Process Developer", ABPDUnmanagedAccessManager.GetVersionNumber()) + Path.DirectorySeparatorChar;
             DirectoryInfo dir = new DirectoryInfo(fileLocation);
             if (dir.Exists == false)
                 dir.Create();

@@ -43,7 +43,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
         [Fact]
         public void TheLayoutFileGivesBackWhatWasSaved()
         {
-            string sApplicationData = TestEnvironment.NewFolder();
+            // A folder not made yet, as for a user who has no application-data folder.
+            string sApplicationData = Path.Combine(TestEnvironment.NewFolder(), "config");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", sApplicationData);
             ConfiguratorManager manager = ConfiguratorManager.GetConfiguratorCoreSingleton();
             manager.Load();

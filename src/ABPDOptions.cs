@@ -36,8 +36,12 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         }
         public void UpdateOptionsRecipeText(OptionsRecipeText newValue)
         {
+            // Copied before Reset, as the new value may be this project's own options or share
+            // their dictionaries.
+            OptionsRecipeText source = new OptionsRecipeText();
+            source.UpdateOptionsRecipeText(newValue);
             Reset();
-            optionsRecipeText.UpdateOptionsRecipeText(newValue);
+            optionsRecipeText.UpdateOptionsRecipeText(source);
         }
         public void Reset()
         {

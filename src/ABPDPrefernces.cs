@@ -16,11 +16,11 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         private List<RoundingConfiguration> roundingList = new List<RoundingConfiguration>();
 
         /// <summary>
-        /// DefalutCommentTypeID is not set here, so a new instance has 0, whereas Reset sets it to
-        /// GeneralCommentTypeID (1).
+        /// A new instance has the same general defaults that Reset sets.
         /// </summary>
         public ABPDPrefernces() {
             DefaultRangeTypeID = GeneralRangeID;
+            DefalutCommentTypeID = GeneralCommentTypeID;
         }
 
         public List<RoundingConfiguration> RoundingList{

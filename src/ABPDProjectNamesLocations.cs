@@ -28,11 +28,11 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             // caller sets IsWorkingCopy to false.
             IsWorkingCopy = true;
 
-            // The check is case-sensitive, so "Plant.PRJ" keeps its extension and the file names
-            // become "Plant.PRJ.wc" and so on.
-            if (Name.EndsWith(".prj") || Name.EndsWith(".wc") ||
-                Name.EndsWith(".mwc") || Name.EndsWith(".ewc") ||
-                Name.EndsWith(".mtl") || Name.EndsWith(".eqm") || Name.EndsWith(".stp"))
+            // The check ignores case, so "Plant.PRJ" becomes "Plant" too.
+            string sLowerName = Name.ToLowerInvariant();
+            if (sLowerName.EndsWith(".prj") || sLowerName.EndsWith(".wc") ||
+                sLowerName.EndsWith(".mwc") || sLowerName.EndsWith(".ewc") ||
+                sLowerName.EndsWith(".mtl") || sLowerName.EndsWith(".eqm") || sLowerName.EndsWith(".stp"))
             {
                 // Only the last extension is removed: "Plant.prj" becomes "Plant", and
                 // "Plant.v2.wc" becomes "Plant.v2".

@@ -167,7 +167,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                 FileInfo file = new FileInfo(dir.FullName + "ABPDConfiguration.bpov");
                 if (file.Exists)
                 {
-                    XmlReader xmlReader = XmlReader.Create(file.FullName);
+                    using XmlReader xmlReader = XmlReader.Create(file.FullName);
                     XmlDocument xmlDoc = new XmlDocument();
                     xmlDoc.Load(xmlReader);
 
@@ -309,8 +309,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             if (dir.Exists == false)
                 dir.Create();
             FileInfo file = new FileInfo(dir.FullName + "ABPDConfiguration.bpov");
-            System.Text.ASCIIEncoding aENC = new System.Text.ASCIIEncoding();
-            StreamWriter streamWriter = new StreamWriter(file.FullName, false, aENC );
+            System.Text.UTF8Encoding aENC = new System.Text.UTF8Encoding(false);
+            using StreamWriter streamWriter = new StreamWriter(file.FullName, false, aENC );
             if(streamWriter != null)
             {
                 streamWriter.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
@@ -318,9 +318,10 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                 streamWriter.WriteLine("<ABPDOperationsView>");
                 streamWriter.WriteLine("<Interactive>");
                 streamWriter.WriteLine("<Globals>");
-                streamWriter.WriteLine("\t<ColorScheme Value=\"{0}\"/>", ColorScheme);
-                streamWriter.WriteLine("\t<FormScale Value=\"{0}\"/>", FormScale);
-                streamWriter.WriteLine("\t<RecipeTextSize Value=\"{0}\"/>", RecipeTextSize);
+                // Text values are escaped, so a name with &, <, > or quotes still reads back.
+                streamWriter.WriteLine("\t<ColorScheme Value=\"{0}\"/>", System.Security.SecurityElement.Escape(ColorScheme));
+                streamWriter.WriteLine("\t<FormScale Value=\"{0}\"/>", System.Security.SecurityElement.Escape(FormScale));
+                streamWriter.WriteLine("\t<RecipeTextSize Value=\"{0}\"/>", System.Security.SecurityElement.Escape(RecipeTextSize));
                 streamWriter.WriteLine("</Globals>");
 
                 streamWriter.WriteLine("<ExpansionState>");
@@ -337,7 +338,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                         dHeight = dyHeights[sKey];
                     }
                     // A key with no stored size is written with 0 width and height.
-                    streamWriter.WriteLine("\t<Item ID=\"{0}\" Width=\"{1}\" Height=\"{2}\"/>", sKey, dWidth, dHeight);
+                    streamWriter.WriteLine("\t<Item ID=\"{0}\" Width=\"{1}\" Height=\"{2}\"/>", System.Security.SecurityElement.Escape(sKey), dWidth, dHeight);
    
                 }
                 streamWriter.WriteLine("</ExpansionState>");

@@ -19,7 +19,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
     {
         #region Private Fields declarations
         // String variable that stores the Culture Name
-        private static string m_strCulName = "en-US";
+        private string m_strCulName = "en-US";
         // Resource Manager
         private ResourceManager m_resManager;
         // Stores a reference to the culture object.

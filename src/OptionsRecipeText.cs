@@ -72,24 +72,35 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         }
         public bool AddSpace { get; set; }
         /// <summary>
-        /// Empties the list first, so passing null leaves it empty rather than unchanged. The items
+        /// Empties the list first, so passing null leaves it empty rather than unchanged. The given
+        /// items are taken before that, so passing RoundingList itself keeps them. The items
         /// themselves are shared, not cloned.
         /// </summary>
         public void UpdateRoundingList(List<RoundingConfiguration> list)
         {
+            RoundingConfiguration[] items = (list == null) ? null : list.ToArray();
             roundingConfigurationList.Clear();
-            if (list != null)
+            if (items != null)
             {
-                roundingConfigurationList.AddRange(list);
+                roundingConfigurationList.AddRange(items);
             }
         }
         /// <summary>
         /// Copies every setting from the source into this instance; a null source leaves everything
         /// cleared. The dictionaries are copied entry by entry, so later changes to the source do
-        /// not show here.
+        /// not show here. The source is copied before this instance is cleared, as it may be this
+        /// instance itself or share its dictionaries.
         /// </summary>
         public void UpdateOptionsRecipeText(OptionsRecipeText sourceValue)
         {
+            if (sourceValue != null)
+            {
+                OptionsRecipeText copy = (OptionsRecipeText)sourceValue.MemberwiseClone();
+                copy.rangeOptions = new Dictionary<long, bool>(sourceValue.rangeOptions);
+                copy.commentOptions = new Dictionary<long, bool>(sourceValue.commentOptions);
+                copy.roundingConfigurationList = new List<RoundingConfiguration>(sourceValue.roundingConfigurationList);
+                sourceValue = copy;
+            }
             Clear();
             if (sourceValue == null)
             {

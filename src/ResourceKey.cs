@@ -22,8 +22,6 @@ namespace BelneLia.BatchPlus.Operations.Configuration
 
         static ResourceKey()
         {
-            // Building the helper here also resets the static culture name held by CultureHelper
-            // to en-US.
             cultureHelper = new CultureHelper(ResourceLocation, typeof(ResourceKey).Assembly);
         }
 

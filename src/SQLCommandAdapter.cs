@@ -14,10 +14,12 @@ namespace BelneLia.BatchPlus.Operations.Configuration
     public class SQLCommandAdapter
     {
         /// <summary>
-        /// Shared by all callers and threads; only the dbPath and ExcuteScalar overloads set these,
-        /// and nothing resets them on success.
+        /// Kept per thread; only the dbPath and ExcuteScalar overloads set these, clearing them
+        /// first, so afterwards they tell whether that call failed.
         /// </summary>
+        [ThreadStatic]
         public static string m_LastMessage = "";
+        [ThreadStatic]
         public static OleDbException m_LastError = null;
         public static OleDbConnection CreateConnection(string dbPath)
         {
@@ -110,9 +112,11 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         {
             OleDbConnection connection = CreateConnection(dbPath);
             OleDbCommand oleDbCommand = new OleDbCommand(command, connection);
-            int updatedRows = 0;
+            int updatedRows = -1;
+            m_LastError = null;
+            m_LastMessage = "";
             // The connection is created and disposed of here. An OleDbException is stored in
-            // m_LastError and 0 is returned, the same as a statement that touched no rows.
+            // m_LastError and -1 is returned, so callers can tell a failure from zero rows affected.
             try
             {
                 connection.Open();
@@ -259,6 +263,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             OleDbCommand oleDbCommand = new OleDbCommand(command, connection);
 
             object returnObj = null;
+            m_LastError = null;
+            m_LastMessage = "";
             try
             {
                 // The caller's connection is opened and then closed again, so it must be closed
@@ -285,6 +291,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             OleDbCommand oleDbCommand = new OleDbCommand(command, connection);
 
             object returnObj = null;
+            m_LastError = null;
+            m_LastMessage = "";
             try
             {
                 connection.Open();

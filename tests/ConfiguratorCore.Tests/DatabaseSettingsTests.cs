@@ -125,7 +125,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
                 Assert.Empty(options.RangeOptions);
                 Assert.Equal(ABPDPrefernces.GeneralRangeID, preferences.DefaultRangeTypeID);
                 Assert.Equal(7, partly.DefaultRangeTypeID);
-                Assert.Equal(0, partly.DefalutCommentTypeID);
+                Assert.Equal(ABPDPrefernces.GeneralCommentTypeID, partly.DefalutCommentTypeID);
                 Assert.Empty(partly.RoundingList);
                 Assert.False(File.Exists(missing.FullPathProject));
             }

@@ -32,9 +32,9 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             Assert.Equal(new[] { 800.0, 600, 10, 20 }, new[] { dWidth, dHeight, dTop, dLeft });
             manager.GetOperationFormPositionAndSize(6, out dWidth, out dHeight, out dTop, out dLeft);
             Assert.Equal(new[] { 1024.0, 768, -1, -1 }, new[] { dWidth, dHeight, dTop, dLeft });
-            Assert.True(manager.IsCollpased("Saved", 2, 3, 4, 5, 6));
-            Assert.Equal(300, manager.GetWidth("Saved", 2, 3, 4, 5, 6));
-            Assert.Equal(200, manager.GetHeight("Saved", 2, 3, 4, 5, 6));
+            Assert.True(manager.IsCollpased("In & Out", 2, 3, 4, 5, 6));
+            Assert.Equal(300, manager.GetWidth("In & Out", 2, 3, 4, 5, 6));
+            Assert.Equal(200, manager.GetHeight("In & Out", 2, 3, 4, 5, 6));
             Assert.Equal(new[] { "Dark", "120", "10" }, new[] { manager.ColorScheme, manager.FormScale, manager.RecipeTextSize });
             Assert.False(manager.UseDefaults(2));
             Assert.True(manager.UseDefaults(5));
@@ -48,7 +48,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", sApplicationData);
             ConfiguratorManager manager = ConfiguratorManager.GetConfiguratorCoreSingleton();
             manager.Load();
-            manager.SetCollpased("Saved", 2, 3, 4, 5, 6, 300, 200);
+            manager.SetCollpased("In & Out", 2, 3, 4, 5, 6, 300, 200);
             manager.SetOperationFormPositionAndSize(5, 800, 600, 10, 20);
             manager.SetOperationFormPositionAndSize(6, 1024, 768, -1, -1);
             manager.ColorScheme = "Dark";
@@ -56,7 +56,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             manager.RecipeTextSize = "10";
 
             manager.Save();
-            manager.UnsetCollpased("Saved", 2, 3, 4, 5, 6);
+            manager.UnsetCollpased("In & Out", 2, 3, 4, 5, 6);
             manager.SetOperationFormPositionAndSize(5, 1, 1, 1, 1);
             manager.ColorScheme = "Light";
             manager.Load();

@@ -15,6 +15,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             OptionsRecipeText copy = new OptionsRecipeText();
 
             copy.UpdateOptionsRecipeText(source);
+            copy.UpdateRoundingList(copy.RoundingList);
             source.RangeOptions.Add(5, true);
 
             Assert.True(copy.ShowRanges && copy.AddSpace && copy.ShowRoundingValues);
@@ -47,7 +48,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             ABPDPrefernces source = new ABPDPrefernces { DefaultRangeTypeID = 7, DefalutCommentTypeID = 8 };
             source.RoundingList.Add(new RoundingConfiguration { UperLimit = 1 });
             ABPDPrefernces preferences = new ABPDPrefernces();
-            Assert.Equal(0, preferences.DefalutCommentTypeID);
+            Assert.Equal(ABPDPrefernces.GeneralCommentTypeID, preferences.DefalutCommentTypeID);
 
             preferences.UpdateABPDPrefernces(source);
             Assert.Equal(7, preferences.DefaultRangeTypeID);

@@ -33,8 +33,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
 
         [Theory]
         [InlineData("Plant.v2.wc", "Plant.v2")]
-        [InlineData("Plant.PRJ", "Plant.PRJ")]
-        public void OnlyAKnownLowerCaseExtensionIsStripped(string sGiven, string sExpected)
+        [InlineData("Plant.PRJ", "Plant")]
+        public void OnlyAKnownExtensionIsStripped(string sGiven, string sExpected)
         {
             Assert.Equal(sExpected, new ABPDProjectNamesLocations("/data/", sGiven).Name);
         }

@@ -45,13 +45,15 @@ namespace BelneLia.BatchPlus.Operations.Configuration.Tests
             ABPDProjectNamesLocations project = TestEnvironment.NewProject();
             SQLCommandAdapter.m_LastError = null;
 
-            Assert.Equal(0, SQLCommandAdapter.ExcuteNonQuery(project.FullPathProject, "DELETE FROM NoSuchTable"));
+            Assert.Equal(-1, SQLCommandAdapter.ExcuteNonQuery(project.FullPathProject, "DELETE FROM NoSuchTable"));
             Assert.NotNull(SQLCommandAdapter.m_LastError);
             Assert.Contains("no such table", SQLCommandAdapter.m_LastMessage);
 
             SQLCommandAdapter.m_LastError = null;
             Assert.Null(SQLCommandAdapter.ExcuteScalar(SQLCommandAdapter.CreateConnection(project.FullPathProject + ".missing"), CountBands));
             Assert.NotNull(SQLCommandAdapter.m_LastError);
+            Assert.Null(SQLCommandAdapter.ExcuteScalar(project.FullPathProject, "SELECT [Precision] FROM [PREFER-ResultRounding]"));
+            Assert.Null(SQLCommandAdapter.m_LastError);
 
             OleDbParameter[] band = Band("1", "Decimal Place", "1");
             Assert.Throws<OleDbException>(() => SQLCommandAdapter.ExcuteNonQuery(project.FullPathProject, SQLHelper.CreateInsertSQL("NoSuchTable", band), band));

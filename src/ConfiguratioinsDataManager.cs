@@ -96,7 +96,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             }
             catch(OleDbException exception)
             {
-                BelneLia.BatchPlus.ErrorReporter.ErrorReporter.ReportError(ResourceKey.GetString("Database"), BelneLia.BatchPlus.ErrorReporter.ErrorLevel.Error, exception.ToString(), true, false, false);
+                BelneLia.BatchPlus.ErrorReporter.ErrorReporter.ReportError(ResourceKey.GetString(ResourceKey.DALError), BelneLia.BatchPlus.ErrorReporter.ErrorLevel.Error, exception.ToString(), true, false, false);
             }
             finally
             {
@@ -125,7 +125,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             {
                 // On a database error the partly filled preferences are still returned; anything
                 // not read yet keeps its default.
-                BelneLia.BatchPlus.ErrorReporter.ErrorReporter.ReportError(ResourceKey.GetString("Database"), BelneLia.BatchPlus.ErrorReporter.ErrorLevel.Error, exception.ToString(), true, false, false);
+                BelneLia.BatchPlus.ErrorReporter.ErrorReporter.ReportError(ResourceKey.GetString(ResourceKey.DALError), BelneLia.BatchPlus.ErrorReporter.ErrorLevel.Error, exception.ToString(), true, false, false);
             }
             finally {
                 connection.Close();

@@ -48,14 +48,14 @@ namespace BelneLia.BatchPlus.Operations.Configuration
 
                 rdr = cmd.ExecuteReader();
                 int valueColumn = rdr.GetOrdinal("Value");
-                int optionName = rdr.GetOrdinal("Options");
+                int optionsColumn = rdr.GetOrdinal("Options");
                 while (rdr.Read())
                 {
                     // The casts throw InvalidCastException for a NULL or a column of another type.
                     // That exception is not an OleDbException, so it is not reported here and
                     // reaches the caller.
                     int intValue = (int)rdr[valueColumn];
-                    string optionTypeStr = (string)rdr[optionName];
+                    string optionTypeStr = (string)rdr[optionsColumn];
                     switch (optionTypeStr)
                     {
                         case "Ranges":
@@ -110,16 +110,16 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         }
 
         public ABPDPrefernces GetABPDPrefernces(ABPDProjectNamesLocations location) {
-            ABPDPrefernces preferneces = new ABPDPrefernces();
+            ABPDPrefernces preferences = new ABPDPrefernces();
             connection.ConnectionString = SQLCommandAdapter.GenerateConnectionString(location.FullPathProject);
             // All three queries run on the one open connection, so the helper methods must be
             // called only between Open and Close.
             try {
                 connection.Open();
-                preferneces.DefaultRangeTypeID = GetDefaultRangeTypeIDWhenConnectionOpened();
-                preferneces.DefalutCommentTypeID = this.GetDefaultCommentTypeIDWhenConnectionOpened();
-                List<RoundingConfiguration> roundingList = GetRoundingResultWhenConnectonOpened();
-                preferneces.RoundingList.AddRange(roundingList);
+                preferences.DefaultRangeTypeID = GetDefaultRangeTypeIDWhenConnectionOpened();
+                preferences.DefalutCommentTypeID = this.GetDefaultCommentTypeIDWhenConnectionOpened();
+                List<RoundingConfiguration> roundingList = GetRoundingResultWhenConnectionOpened();
+                preferences.RoundingList.AddRange(roundingList);
             }
             catch (OleDbException exception)
             {
@@ -130,10 +130,10 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             finally {
                 connection.Close();
             }
-            return preferneces;
+            return preferences;
         }
 
-        private List<RoundingConfiguration> GetRoundingResultWhenConnectonOpened() {
+        private List<RoundingConfiguration> GetRoundingResultWhenConnectionOpened() {
             List<RoundingConfiguration> roundingList = new List<RoundingConfiguration>();
             
             // Sorting by UpperLimit keeps the list in ascending order for each limit.
@@ -141,13 +141,13 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             using (OleDbDataReader rdr = cmd.ExecuteReader()) {
                 int upperLimit = rdr.GetOrdinal("UpperLimit");
                 int type = rdr.GetOrdinal("Type");
-                int precise = rdr.GetOrdinal("Precision");
+                int precision = rdr.GetOrdinal("Precision");
 
                 while (rdr.Read())
                 {
                     RoundingConfiguration roundingResult = new RoundingConfiguration();
                     roundingResult.UperLimit = rdr.GetDouble(upperLimit);
-                    roundingResult.Precision = rdr.GetInt32(precise);
+                    roundingResult.Precision = rdr.GetInt32(precision);
                     // A type string other than the two known values leaves Type at its default
                     // enum value.
                     switch (rdr.GetString(type))
@@ -179,7 +179,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
         }
 
         private int GetDefaultCommentTypeIDWhenConnectionOpened() {
-            int rangeCommentTypeID = ABPDPrefernces.GeneralCommentTypeID;
+            int commentTypeID = ABPDPrefernces.GeneralCommentTypeID;
             OleDbCommand cmd = new OleDbCommand("select CommentTypeID from TblCommentLibrary where Default = true", connection);
             using (OleDbDataReader rdr = cmd.ExecuteReader())
             {
@@ -187,10 +187,10 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                 // GeneralCommentTypeID is kept.
                 while (rdr.Read())
                 {
-                    rangeCommentTypeID = Convert.ToInt32(rdr["CommentTypeID"]);
+                    commentTypeID = Convert.ToInt32(rdr["CommentTypeID"]);
                 }
             }
-            return rangeCommentTypeID;
+            return commentTypeID;
         }
     }
 }

@@ -172,8 +172,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
 
         public static int ExcuteNonQuery(OleDbConnection connection, OleDbTransaction transaction, string command)
         {
-            OleDbCommand oleDbCommnd = new OleDbCommand(command, connection, transaction);
-            return oleDbCommnd.ExecuteNonQuery();
+            OleDbCommand oleDbCommand = new OleDbCommand(command, connection, transaction);
+            return oleDbCommand.ExecuteNonQuery();
         }
 
         public static int ExcuteNonQuery(OleDbConnection connection, string command, OleDbParameter[] parameters)

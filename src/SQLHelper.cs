@@ -97,8 +97,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             SQLHelper.GetValue(reader, colOrdinal, ref obj);
             // The conversion goes through the shared LanguageManager instance, so it follows
             // whatever number format that class uses internally.
-            LanguageManager languageManger = LanguageManager.GetLanguageManagerSingleton(null);
-            value = languageManger.ConvertInternalToDouble(obj);
+            LanguageManager languageManager = LanguageManager.GetLanguageManagerSingleton(null);
+            value = languageManager.ConvertInternalToDouble(obj);
         }
 
         public static void GetValue(OleDbDataReader reader, int colOrdinal, out long? value)
@@ -106,8 +106,8 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             value = null;
             object obj = null;
             SQLHelper.GetValue(reader, colOrdinal, ref obj);
-            LanguageManager languageManger = LanguageManager.GetLanguageManagerSingleton(null);
-            value = languageManger.ConvertInternalToLong(obj);
+            LanguageManager languageManager = LanguageManager.GetLanguageManagerSingleton(null);
+            value = languageManager.ConvertInternalToLong(obj);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             }
             sqlBuilder.Append(" From ");
             sqlBuilder.Append(tableName);
-            AppendContionalSQL(sqlBuilder, filterName, IDArray);
+            AppendConditionalSQL(sqlBuilder, filterName, IDArray);
             return sqlBuilder.ToString();
         }
 
@@ -173,7 +173,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             StringBuilder sqlBuilder = new StringBuilder();
             sqlBuilder.Append("Delete From ");
             sqlBuilder.Append(tableName);
-            AppendContionalSQL(sqlBuilder, filterName, IDArray);
+            AppendConditionalSQL(sqlBuilder, filterName, IDArray);
             return sqlBuilder.ToString();
         }
 
@@ -347,7 +347,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             return valueObj;
         }
 
-        private static void AppendContionalSQL(StringBuilder sqlBuilder,string fieldName, params long[] IDArray) {
+        private static void AppendConditionalSQL(StringBuilder sqlBuilder,string fieldName, params long[] IDArray) {
             // A missing field name or no IDs gives no WHERE clause. A DELETE then removes every
             // row in the table.
             if (string.IsNullOrEmpty(fieldName) || IDArray == null || IDArray.Length == 0) {

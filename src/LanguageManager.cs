@@ -100,7 +100,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
                     if (iIndex < iSize)
                     {
                         Int32 iPrecision = OptionsRecipeText.RoundingList[iIndex].Precision;
-                        if ((OptionsRecipeText.RoundingList[iIndex]).Type == RoundingType.SignificantDigits && d != 0)
+                        if (OptionsRecipeText.RoundingList[iIndex].Type == RoundingType.SignificantDigits && d != 0)
                         {
                             iPrecision -= (Int32)(Math.Floor(Math.Log10(Math.Abs(d)) + 1));
                         }
@@ -183,8 +183,7 @@ namespace BelneLia.BatchPlus.Operations.Configuration
             {
                 return null;
             }
-            Nullable<long> n = Convert.ToInt64(objValue, CultureInfoInternal);
-            return n;
+            return Convert.ToInt64(objValue, CultureInfoInternal);
         }
         /// <summary>
         /// Any language not listed, including English, falls back to en-US. Changing it affects
